@@ -55,6 +55,7 @@ public class PlayerMovement : MonoBehaviour {
         rb = GetComponent<Rigidbody>();
         col = GetComponent<CapsuleCollider>();
         anim = GetComponent<Animator>();
+        _rot = transform.rotation;
 	}
 	
 	// Update is called once per frame

@@ -33,6 +33,11 @@ public class PlayerMovementTests
         Cursor.visible = true;
         Level.Build();
         Assert.False(Cursor.visible);
+        Quaternion turned = Quaternion.identity;
+        turned.eulerAngles = new Vector3(0, 180, 0);
+        Player.rotation = turned;
+        Level.Play("5");
+        Assert.Equal(180, Player.eulerAngles.y, 0);
         Level.Play("5 Horizontal=1");
         float x = Player.position.x;
         Level.Play("10 Horizontal=1");
