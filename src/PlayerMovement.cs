@@ -101,8 +101,8 @@ public class PlayerMovement : MonoBehaviour {
         Bounds bounds = col.bounds;
         // Ray starts 0.15 above the capsule bottom and reaches 0.2 down, so it finds ground up to
         // 0.05 below the feet.
-        Vector3 direction = new Vector3(bounds.center.x, bounds.min.y + 0.15f, bounds.center.z);
-        if (Physics.Raycast(direction, Vector3.down, 0.2f, colmask)) {
+        Vector3 origin = new Vector3(bounds.center.x, bounds.min.y + 0.15f, bounds.center.z);
+        if (Physics.Raycast(origin, Vector3.down, 0.2f, colmask)) {
             isGrounded = true;
         } else {
             isGrounded = false;
@@ -474,9 +474,9 @@ public class PlayerMovement : MonoBehaviour {
         transform.rotation = _rot;
         // Measured after the rotation is assigned, so the angle is always near 0 and the state
         // changes on the first frame.
-        float check = Quaternion.Angle(transform.rotation, _rot);
+        float angle = Quaternion.Angle(transform.rotation, _rot);
 
-        if(check <= 50)
+        if(angle <= 50)
         {
             ledgeCol = null;
             myState = MovementStates.Falling3;
@@ -504,15 +504,14 @@ public class PlayerMovement : MonoBehaviour {
             endPos = new Vector3(ledgeBounds.min.x - plrBounds.extents.x, ledgeBounds.max.y + 0.15f, transform.position.z);
         }
 
-        // Despite the name, climbX is the vertical gap and climbY the horizontal one.
-        float climbX = Vector3.Distance(transform.position, new Vector3(transform.position.x, endPos.y, transform.position.z));
-        float climbY = Vector3.Distance(transform.position, new Vector3(endPos.x, transform.position.y, transform.position.z));
+        float climbY = Vector3.Distance(transform.position, new Vector3(transform.position.x, endPos.y, transform.position.z));
+        float climbX = Vector3.Distance(transform.position, new Vector3(endPos.x, transform.position.y, transform.position.z));
 
-        if (climbX >= 0.1f)
+        if (climbY >= 0.1f)
         {
             transform.position = Vector3.Lerp(transform.position, new Vector3(transform.position.x, endPos.y, transform.position.z), Time.deltaTime * 15f);
         }
-        else if (climbY > 0.2f)
+        else if (climbX > 0.2f)
         {
 
             transform.position = Vector3.Lerp(transform.position, new Vector3(endPos.x, transform.position.y, transform.position.z), Time.deltaTime * 15f);
