@@ -265,8 +265,7 @@ public class PlayerMovement : MonoBehaviour {
         rotDir = transform.eulerAngles.y;
         // Input maps directly to world x and z; vertical velocity is kept so gravity and jumps are
         // not overwritten.
-        Vector3 newVelocity = new Vector3(Input.GetAxis("Horizontal") * speed, rb.velocity.y, Input.GetAxis("Vertical") * speed);
-        rb.velocity = newVelocity;
+        rb.velocity = new Vector3(Input.GetAxis("Horizontal") * speed, rb.velocity.y, Input.GetAxis("Vertical") * speed);
 
         // Jump is checked after this, so a grounded jump overrides the state change to Falling.
         if (!isGrounded)
@@ -422,7 +421,7 @@ public class PlayerMovement : MonoBehaviour {
         else if (transform.forward.z <= -0.3f)
         {
             transform.position = Vector3.Lerp(transform.position, new Vector3(ledgeBounds.min.x + plrBounds.extents.x + skinWidth, ledgeBounds.max.y - plrBounds.extents.y * 2 - skinWidth, transform.position.z), Time.deltaTime * 10.0f);
-            _rot.eulerAngles = Vector3.Lerp(transform.eulerAngles, new Vector3(0, 180, 0), Time.deltaTime * 10.0f); ;
+            _rot.eulerAngles = Vector3.Lerp(transform.eulerAngles, new Vector3(0, 180, 0), Time.deltaTime * 10.0f);
             transform.rotation = _rot;
         }
 
